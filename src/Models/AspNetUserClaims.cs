@@ -1,0 +1,15 @@
+namespace AukcniSystemAPI.Models
+{
+    /// <summary>
+    /// One claim of an identity user; UserId points to AspNetUsers.Id.
+    /// </summary>
+    public class AspNetUserClaims
+    {
+        public int Id { get; set; }
+        public string UserId { get; set; }
+        public string ClaimType { get; set; }
+        public string ClaimValue { get; set; }
+    
+        public virtual AspNetUsers AspNetUsers { get; set; }
+    }
+}
