@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Web.Http;
+using AukcniSystemAPI.Models;
+using AukcniSystemAPI.Providers;
+using Microsoft.Owin;
+using Microsoft.Owin.Security.OAuth;
+using Owin;
+
+namespace AukcniSystemAPI
+{
+    public class Startup
+    {
+        public void Configuration(IAppBuilder app)
+        {
+            using (var dbContext = new AukcniSystemEntities())
+            {
+                // Prázdná databáze dostane tabulky a výchozí řádky z App_Data/schema.sql
+                if (dbContext.Database.SqlQuery<long>("SELECT COUNT(*) FROM sqlite_master").Single() == 0)
+                {
+                    dbContext.Database.ExecuteSqlCommand(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data", "schema.sql")));
+                }
+            }
+
+            app.CreatePerOwinContext(() => new AukcniSystemEntities());
+            app.CreatePerOwinContext<ApplicationUserManager>(ApplicationUserManager.Create);
+            app.UseOAuthBearerTokens(new OAuthAuthorizationServerOptions
+            {
+                TokenEndpointPath = new PathString("/Token"),
+                Provider = new ApplicationOAuthProvider("self"),
+                AccessTokenExpireTimeSpan = TimeSpan.FromDays(14),
+                AllowInsecureHttp = true
+            });
+
+            HttpConfiguration config = new HttpConfiguration();
+            config.MapHttpAttributeRoutes();
+            app.UseWebApi(config);
+        }
+    }
+}

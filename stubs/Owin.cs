@@ -1,0 +1,121 @@
+// Stand-in for the packages Owin, Microsoft.Owin, Microsoft.Owin.Hosting and Microsoft.Owin.Host.HttpListener,
+// which the package registry does not serve: the members this project calls, served by System.Net.HttpListener.
+using System.Collections.Specialized;
+using System.Net;
+using System.Security.Claims;
+using System.Security.Principal;
+using System.Web;
+using Microsoft.Owin;
+using Owin;
+
+namespace Owin
+{
+    public interface IAppBuilder
+    {
+        IAppBuilder Use(Func<IOwinContext, Func<Task>, Task> handler);
+    }
+}
+
+namespace Microsoft.Owin
+{
+    public interface IOwinContext
+    {
+        OwinRequest Request { get; }
+        HttpListenerResponse Response { get; }
+        Security.AuthenticationManager Authentication { get; }
+        T Get<T>(string key);
+        IOwinContext Set<T>(string key, T value);
+    }
+
+    public class OwinContext : IOwinContext
+    {
+        private readonly Dictionary<string, object> environment = new();
+
+        public OwinContext(HttpListenerContext context)
+        {
+            Request = new OwinRequest(context.Request, this);
+            Response = context.Response;
+        }
+
+        public OwinRequest Request { get; }
+        public HttpListenerResponse Response { get; }
+        public Security.AuthenticationManager Authentication { get; } = new();
+        public T Get<T>(string key) => environment.TryGetValue(key, out object value) ? (T)value : default;
+        public IOwinContext Set<T>(string key, T value) { environment[key] = value; return this; }
+    }
+
+    public class OwinRequest(HttpListenerRequest request, IOwinContext context)
+    {
+        public IOwinContext Context => context;
+        public string Method => request.HttpMethod;
+        public Uri Uri => request.Url;
+        public string Path => request.Url.AbsolutePath;
+        public NameValueCollection Headers => request.Headers;
+        public Stream Body => request.InputStream;
+        public IPrincipal User { get; set; }
+        public async Task<NameValueCollection> ReadFormAsync() => HttpUtility.ParseQueryString(await new StreamReader(Body).ReadToEndAsync());
+    }
+
+    public class PathString(string value)
+    {
+        public string Value => value;
+    }
+}
+
+namespace Microsoft.Owin.Security
+{
+    public class AuthenticationManager
+    {
+        /// <summary>The identity that this request signed in, if any.</summary>
+        public ClaimsIdentity SignedIn { get; private set; }
+        public void SignIn(params ClaimsIdentity[] identities) => SignedIn = identities[0];
+    }
+}
+
+namespace Microsoft.Owin.Hosting
+{
+    public static class WebApp
+    {
+        /// <summary>Serves the pipeline that TStartup.Configuration builds at url until the result is disposed.</summary>
+        public static IDisposable Start<TStartup>(string url)
+        {
+            var app = new AppBuilder();
+            typeof(TStartup).GetMethod("Configuration").Invoke(Activator.CreateInstance<TStartup>(), new object[] { app });
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            Task.Run(async () =>
+            {
+                while (listener.IsListening)
+                {
+                    _ = app.Invoke(await listener.GetContextAsync());
+                }
+            });
+            return listener;
+        }
+
+        private class AppBuilder : IAppBuilder
+        {
+            private readonly List<Func<IOwinContext, Func<Task>, Task>> handlers = new();
+
+            public IAppBuilder Use(Func<IOwinContext, Func<Task>, Task> handler) { handlers.Add(handler); return this; }
+
+            private Task Run(IOwinContext context, int index) =>
+                index < handlers.Count ? handlers[index](context, () => Run(context, index + 1)) : Task.CompletedTask;
+
+            public async Task Invoke(HttpListenerContext context)
+            {
+                try
+                {
+                    await Run(new OwinContext(context), 0);
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine(e);
+                    context.Response.StatusCode = 500;
+                }
+                context.Response.Close();
+            }
+        }
+    }
+}

@@ -1,0 +1,165 @@
+// Stand-in for the packages Microsoft.Owin.Security, .Cookies and .OAuth and for UseOAuthBearerTokens of
+// Microsoft.AspNet.Identity.Owin, which the package registry does not serve: an OAuth authorization server whose
+// access tokens are kept in memory, and bearer authentication of every request.
+using System.Collections.Concurrent;
+using System.Security.Claims;
+using System.Security.Cryptography;
+using System.Text.Json;
+using Microsoft.Owin;
+using Microsoft.Owin.Security;
+using Microsoft.Owin.Security.OAuth;
+
+namespace Microsoft.Owin.Security
+{
+    public class AuthenticationProperties(IDictionary<string, string> dictionary)
+    {
+        public IDictionary<string, string> Dictionary => dictionary;
+    }
+
+    public class AuthenticationTicket(ClaimsIdentity identity, AuthenticationProperties properties)
+    {
+        public ClaimsIdentity Identity => identity;
+        public AuthenticationProperties Properties => properties;
+    }
+}
+
+namespace Microsoft.Owin.Security.Cookies
+{
+    public static class CookieAuthenticationDefaults
+    {
+        public const string AuthenticationType = "Cookies";
+    }
+}
+
+namespace Microsoft.Owin.Security.OAuth
+{
+    public static class OAuthDefaults
+    {
+        public const string AuthenticationType = "Bearer";
+    }
+
+    public class OAuthAuthorizationServerOptions
+    {
+        public PathString TokenEndpointPath { get; set; }
+        public OAuthAuthorizationServerProvider Provider { get; set; }
+        public TimeSpan AccessTokenExpireTimeSpan { get; set; } = TimeSpan.FromMinutes(20);
+        public bool AllowInsecureHttp { get; set; }
+    }
+
+    public class OAuthAuthorizationServerProvider
+    {
+        public virtual Task ValidateClientAuthentication(OAuthValidateClientAuthenticationContext context) => Task.CompletedTask;
+        public virtual Task GrantResourceOwnerCredentials(OAuthGrantResourceOwnerCredentialsContext context) => Task.CompletedTask;
+        public virtual Task TokenEndpoint(OAuthTokenEndpointContext context) => Task.CompletedTask;
+        public virtual Task ValidateClientRedirectUri(OAuthValidateClientRedirectUriContext context) => Task.CompletedTask;
+    }
+
+    /// <summary>What the provider reads and sets; each context below uses its part.</summary>
+    public class BaseValidatingTicketContext
+    {
+        public IOwinContext OwinContext { get; init; }
+        public OwinRequest Request => OwinContext.Request;
+        public string ClientId { get; init; }
+        public bool IsValidated { get; private set; }
+        public string Error { get; private set; }
+        public string ErrorDescription { get; private set; }
+        public AuthenticationTicket Ticket { get; private set; }
+        public void Validated() => IsValidated = true;
+        public void Validated(AuthenticationTicket ticket) { Ticket = ticket; IsValidated = true; }
+        public void SetError(string error, string errorDescription) { Error = error; ErrorDescription = errorDescription; IsValidated = false; }
+    }
+
+    public class OAuthValidateClientAuthenticationContext : BaseValidatingTicketContext { }
+
+    public class OAuthGrantResourceOwnerCredentialsContext : BaseValidatingTicketContext
+    {
+        public string UserName { get; init; }
+        public string Password { get; init; }
+    }
+
+    public class OAuthValidateClientRedirectUriContext : BaseValidatingTicketContext
+    {
+        public string RedirectUri { get; init; }
+    }
+
+    public class OAuthTokenEndpointContext : BaseValidatingTicketContext
+    {
+        public AuthenticationProperties Properties { get; init; }
+        public IDictionary<string, object> AdditionalResponseParameters { get; init; }
+    }
+}
+
+namespace Owin
+{
+    public static class OAuthAppBuilderExtensions
+    {
+        public static void UseOAuthBearerTokens(this IAppBuilder app, OAuthAuthorizationServerOptions options)
+        {
+            var tokens = new ConcurrentDictionary<string, (AuthenticationTicket Ticket, DateTime Expires)>();
+            OAuthAuthorizationServerProvider provider = options.Provider;
+
+            Task Reply(IOwinContext context, int status, Dictionary<string, object> body)
+            {
+                context.Response.StatusCode = status;
+                context.Response.ContentType = "application/json;charset=UTF-8";
+                return context.Response.OutputStream.WriteAsync(JsonSerializer.SerializeToUtf8Bytes(body)).AsTask();
+            }
+
+            Task Error(IOwinContext context, string error, string description = null) =>
+                Reply(context, 400, description == null ? new() { ["error"] = error } : new() { ["error"] = error, ["error_description"] = description });
+
+            Dictionary<string, object> Issue(AuthenticationTicket ticket)
+            {
+                string token = Convert.ToHexString(RandomNumberGenerator.GetBytes(32));
+                tokens[token] = (ticket, DateTime.UtcNow + options.AccessTokenExpireTimeSpan);
+                return new() { ["access_token"] = token, ["token_type"] = "bearer", ["expires_in"] = (long)options.AccessTokenExpireTimeSpan.TotalSeconds };
+            }
+
+            async Task Token(IOwinContext context)
+            {
+                var form = await context.Request.ReadFormAsync();
+                var client = new OAuthValidateClientAuthenticationContext { OwinContext = context, ClientId = form["client_id"] };
+                await provider.ValidateClientAuthentication(client);
+                if (!client.IsValidated)
+                {
+                    await Error(context, "invalid_client");
+                    return;
+                }
+                if (form["grant_type"] != "password")
+                {
+                    await Error(context, "unsupported_grant_type");
+                    return;
+                }
+                var grant = new OAuthGrantResourceOwnerCredentialsContext { OwinContext = context, ClientId = client.ClientId, UserName = form["username"], Password = form["password"] };
+                await provider.GrantResourceOwnerCredentials(grant);
+                if (!grant.IsValidated)
+                {
+                    await Error(context, grant.Error ?? "invalid_grant", grant.ErrorDescription);
+                    return;
+                }
+                var response = Issue(grant.Ticket);
+                await provider.TokenEndpoint(new OAuthTokenEndpointContext { OwinContext = context, Properties = grant.Ticket.Properties, AdditionalResponseParameters = response });
+                await Reply(context, 200, response);
+            }
+
+            app.Use(async (context, next) =>
+            {
+                OwinRequest request = context.Request;
+                string authorization = request.Headers["Authorization"];
+                if (authorization != null && authorization.StartsWith("Bearer ") && tokens.TryGetValue(authorization.Substring(7), out var token) && token.Expires > DateTime.UtcNow)
+                {
+                    request.User = new ClaimsPrincipal(token.Ticket.Identity);
+                }
+
+                if ((options.AllowInsecureHttp || request.Uri.Scheme == "https") && request.Method == "POST" && request.Path == options.TokenEndpointPath.Value)
+                {
+                    await Token(context);
+                }
+                else
+                {
+                    await next();
+                }
+            });
+        }
+    }
+}
