@@ -1,6 +1,5 @@
-// Stand-in for the packages Microsoft.AspNet.Identity.Core, .EntityFramework and .Owin, which the package registry
-// does not serve: users with passwords hashed as ASP.NET Identity 2 stores them, and their roles, kept in the
-// AspNetUsers, AspNetRoles and AspNetUserRoles tables.
+// Stand-in for the packages Microsoft.AspNet.Identity.Core, .EntityFramework and .Owin: users with passwords hashed
+// as ASP.NET Identity 2 stores them, and their roles, in the tables AspNetUsers, AspNetRoles and AspNetUserRoles.
 using System.Data.Entity;
 using System.Security.Claims;
 using System.Security.Cryptography;
@@ -22,8 +21,8 @@ namespace Microsoft.AspNet.Identity
         public async Task<TUser> FindAsync(string userName, string password)
         {
             TUser user = await store.FindByNameAsync(userName);
-            byte[] hash = user == null ? null : Convert.FromBase64String(user.PasswordHash);
-            return hash?.Length == 49 && hash[0] == 0 && CryptographicOperations.FixedTimeEquals(hash[17..], Subkey(password, hash[1..17])) ? user : null;
+            byte[] hash = Convert.FromBase64String(user?.PasswordHash ?? "");
+            return hash.Length == 49 && hash[0] == 0 && CryptographicOperations.FixedTimeEquals(hash[17..], Subkey(password, hash[1..17])) ? user : null;
         }
 
         public async Task<IdentityResult> CreateAsync(TUser user, string password)
@@ -32,16 +31,16 @@ namespace Microsoft.AspNet.Identity
             {
                 return new IdentityResult("Name " + user.UserName + " is already taken.");
             }
-            // 0x00, a 16-byte salt and the 32-byte PBKDF2-HMAC-SHA1 subkey of 1000 iterations, in base64
+            // Base64 of 0x00, a 16-byte salt and the 32-byte subkey
             byte[] salt = RandomNumberGenerator.GetBytes(16);
             user.PasswordHash = Convert.ToBase64String([0, .. salt, .. Subkey(password, salt)]);
-            await store.CreateAsync(user);
+            await store.ExecuteAsync("INSERT INTO AspNetUsers (Id, UserName, Email, PasswordHash) VALUES (@p0, @p1, @p2, @p3)", user.Id, user.UserName, user.Email, user.PasswordHash);
             return new IdentityResult();
         }
 
         public async Task<IdentityResult> AddToRoleAsync(string userId, string role)
         {
-            await store.AddToRoleAsync(userId, role);
+            await store.ExecuteAsync("INSERT INTO AspNetUserRoles (UserId, RoleId) SELECT @p0, Id FROM AspNetRoles WHERE Name = @p1", userId, role);
             return new IdentityResult();
         }
 
@@ -52,6 +51,7 @@ namespace Microsoft.AspNet.Identity
             return new ClaimsIdentity(claims, authenticationType);
         }
 
+        // PBKDF2-HMAC-SHA1, 1000 iterations
         private static byte[] Subkey(string password, byte[] salt) => Rfc2898DeriveBytes.Pbkdf2(password, salt, 1000, HashAlgorithmName.SHA1, 32);
 
         public void Dispose() { }
@@ -70,17 +70,13 @@ namespace Microsoft.AspNet.Identity.EntityFramework
 
     public class UserStore<TUser>(DbContext context) where TUser : IdentityUser
     {
-        public Task<TUser> FindByNameAsync(string userName) => context.Database.SqlQuery<TUser>(
-            "SELECT Id, UserName, Email, PasswordHash FROM AspNetUsers WHERE UserName = @p0", userName).FirstOrDefaultAsync();
+        public Task<TUser> FindByNameAsync(string userName) =>
+            context.Database.SqlQuery<TUser>("SELECT Id, UserName, Email, PasswordHash FROM AspNetUsers WHERE UserName = @p0", userName).FirstOrDefaultAsync();
 
-        public Task CreateAsync(TUser user) => context.Database.ExecuteSqlCommandAsync(
-            "INSERT INTO AspNetUsers (Id, UserName, Email, PasswordHash) VALUES (@p0, @p1, @p2, @p3)", user.Id, user.UserName, user.Email, user.PasswordHash);
+        public Task<List<string>> GetRolesAsync(string userId) =>
+            context.Database.SqlQuery<string>("SELECT Name FROM AspNetRoles JOIN AspNetUserRoles ON RoleId = Id WHERE UserId = @p0", userId).ToListAsync();
 
-        public Task AddToRoleAsync(string userId, string roleName) => context.Database.ExecuteSqlCommandAsync(
-            "INSERT INTO AspNetUserRoles (UserId, RoleId) SELECT @p0, Id FROM AspNetRoles WHERE Name = @p1", userId, roleName);
-
-        public Task<List<string>> GetRolesAsync(string userId) => context.Database.SqlQuery<string>(
-            "SELECT Name FROM AspNetRoles JOIN AspNetUserRoles ON RoleId = Id WHERE UserId = @p0", userId).ToListAsync();
+        public Task<int> ExecuteAsync(string sql, params object[] parameters) => context.Database.ExecuteSqlCommandAsync(sql, parameters);
     }
 }
 
@@ -102,7 +98,7 @@ namespace Owin
         public static IAppBuilder CreatePerOwinContext<T>(this IAppBuilder app, Func<T> createCallback) where T : class, IDisposable =>
             app.CreatePerOwinContext<T>((options, context) => createCallback());
 
-        /// <summary>One T for each request, disposed when the request ends.</summary>
+        /// <summary>One T for each request, disposed when it ends.</summary>
         public static IAppBuilder CreatePerOwinContext<T>(this IAppBuilder app, Func<IdentityFactoryOptions<T>, IOwinContext, T> createCallback) where T : class, IDisposable =>
             app.Use(async (context, next) =>
             {

@@ -1,5 +1,4 @@
-// Stand-in for the packages Owin, Microsoft.Owin, Microsoft.Owin.Hosting and Microsoft.Owin.Host.HttpListener,
-// which the package registry does not serve: the members this project calls, served by System.Net.HttpListener.
+// Stand-in for the packages Owin, Microsoft.Owin, .Hosting and .Host.HttpListener: the pipeline, served by HttpListener.
 using System.Collections.Specialized;
 using System.Net;
 using System.Security.Claims;
@@ -84,13 +83,7 @@ namespace Microsoft.Owin.Hosting
             var listener = new HttpListener();
             listener.Prefixes.Add(url);
             listener.Start();
-            Task.Run(async () =>
-            {
-                while (listener.IsListening)
-                {
-                    _ = app.Invoke(await listener.GetContextAsync());
-                }
-            });
+            Task.Run(async () => { while (true) _ = app.Invoke(await listener.GetContextAsync()); });
             return listener;
         }
 

@@ -1,6 +1,5 @@
-// Stand-in for the packages Microsoft.Owin.Security, .Cookies and .OAuth and for UseOAuthBearerTokens of
-// Microsoft.AspNet.Identity.Owin, which the package registry does not serve: an OAuth authorization server whose
-// access tokens are kept in memory, and bearer authentication of every request.
+// Stand-in for the packages Microsoft.Owin.Security, .Cookies, .OAuth and UseOAuthBearerTokens of Microsoft.AspNet.Identity.Owin:
+// an OAuth authorization server with access tokens kept in memory, and bearer authentication of each request.
 using System.Collections.Concurrent;
 using System.Security.Claims;
 using System.Security.Cryptography;
@@ -42,7 +41,7 @@ namespace Microsoft.Owin.Security.OAuth
     {
         public PathString TokenEndpointPath { get; set; }
         public OAuthAuthorizationServerProvider Provider { get; set; }
-        public TimeSpan AccessTokenExpireTimeSpan { get; set; } = TimeSpan.FromMinutes(20);
+        public TimeSpan AccessTokenExpireTimeSpan { get; set; }
         public bool AllowInsecureHttp { get; set; }
     }
 
@@ -54,7 +53,6 @@ namespace Microsoft.Owin.Security.OAuth
         public virtual Task ValidateClientRedirectUri(OAuthValidateClientRedirectUriContext context) => Task.CompletedTask;
     }
 
-    /// <summary>What the provider reads and sets; each context below uses its part.</summary>
     public class BaseValidatingTicketContext
     {
         public IOwinContext OwinContext { get; init; }
@@ -65,8 +63,8 @@ namespace Microsoft.Owin.Security.OAuth
         public string ErrorDescription { get; private set; }
         public AuthenticationTicket Ticket { get; private set; }
         public void Validated() => IsValidated = true;
-        public void Validated(AuthenticationTicket ticket) { Ticket = ticket; IsValidated = true; }
-        public void SetError(string error, string errorDescription) { Error = error; ErrorDescription = errorDescription; IsValidated = false; }
+        public void Validated(AuthenticationTicket ticket) => (Ticket, IsValidated) = (ticket, true);
+        public void SetError(string error, string errorDescription) => (Error, ErrorDescription, IsValidated) = (error, errorDescription, false);
     }
 
     public class OAuthValidateClientAuthenticationContext : BaseValidatingTicketContext { }
@@ -98,21 +96,11 @@ namespace Owin
             var tokens = new ConcurrentDictionary<string, (AuthenticationTicket Ticket, DateTime Expires)>();
             OAuthAuthorizationServerProvider provider = options.Provider;
 
-            Task Reply(IOwinContext context, int status, Dictionary<string, object> body)
+            Task Reply(IOwinContext context, int status, object body)
             {
                 context.Response.StatusCode = status;
                 context.Response.ContentType = "application/json;charset=UTF-8";
                 return context.Response.OutputStream.WriteAsync(JsonSerializer.SerializeToUtf8Bytes(body)).AsTask();
-            }
-
-            Task Error(IOwinContext context, string error, string description = null) =>
-                Reply(context, 400, description == null ? new() { ["error"] = error } : new() { ["error"] = error, ["error_description"] = description });
-
-            Dictionary<string, object> Issue(AuthenticationTicket ticket)
-            {
-                string token = Convert.ToHexString(RandomNumberGenerator.GetBytes(32));
-                tokens[token] = (ticket, DateTime.UtcNow + options.AccessTokenExpireTimeSpan);
-                return new() { ["access_token"] = token, ["token_type"] = "bearer", ["expires_in"] = (long)options.AccessTokenExpireTimeSpan.TotalSeconds };
             }
 
             async Task Token(IOwinContext context)
@@ -120,24 +108,21 @@ namespace Owin
                 var form = await context.Request.ReadFormAsync();
                 var client = new OAuthValidateClientAuthenticationContext { OwinContext = context, ClientId = form["client_id"] };
                 await provider.ValidateClientAuthentication(client);
-                if (!client.IsValidated)
-                {
-                    await Error(context, "invalid_client");
-                    return;
-                }
-                if (form["grant_type"] != "password")
-                {
-                    await Error(context, "unsupported_grant_type");
-                    return;
-                }
                 var grant = new OAuthGrantResourceOwnerCredentialsContext { OwinContext = context, ClientId = client.ClientId, UserName = form["username"], Password = form["password"] };
+                if (!client.IsValidated || form["grant_type"] != "password")
+                {
+                    await Reply(context, 400, new { error = client.IsValidated ? "unsupported_grant_type" : "invalid_client" });
+                    return;
+                }
                 await provider.GrantResourceOwnerCredentials(grant);
                 if (!grant.IsValidated)
                 {
-                    await Error(context, grant.Error ?? "invalid_grant", grant.ErrorDescription);
+                    await Reply(context, 400, new { error = grant.Error ?? "invalid_grant", error_description = grant.ErrorDescription });
                     return;
                 }
-                var response = Issue(grant.Ticket);
+                string token = Convert.ToHexString(RandomNumberGenerator.GetBytes(32));
+                tokens[token] = (grant.Ticket, DateTime.UtcNow + options.AccessTokenExpireTimeSpan);
+                var response = new Dictionary<string, object> { ["access_token"] = token, ["token_type"] = "bearer", ["expires_in"] = (long)options.AccessTokenExpireTimeSpan.TotalSeconds };
                 await provider.TokenEndpoint(new OAuthTokenEndpointContext { OwinContext = context, Properties = grant.Ticket.Properties, AdditionalResponseParameters = response });
                 await Reply(context, 200, response);
             }
@@ -145,20 +130,11 @@ namespace Owin
             app.Use(async (context, next) =>
             {
                 OwinRequest request = context.Request;
-                string authorization = request.Headers["Authorization"];
-                if (authorization != null && authorization.StartsWith("Bearer ") && tokens.TryGetValue(authorization.Substring(7), out var token) && token.Expires > DateTime.UtcNow)
+                if (tokens.TryGetValue(request.Headers["Authorization"]?.Replace("Bearer ", "") ?? "", out var token) && token.Expires > DateTime.UtcNow)
                 {
                     request.User = new ClaimsPrincipal(token.Ticket.Identity);
                 }
-
-                if ((options.AllowInsecureHttp || request.Uri.Scheme == "https") && request.Method == "POST" && request.Path == options.TokenEndpointPath.Value)
-                {
-                    await Token(context);
-                }
-                else
-                {
-                    await next();
-                }
+                await ((options.AllowInsecureHttp || request.Uri.Scheme == "https") && request.Method == "POST" && request.Path == options.TokenEndpointPath.Value ? Token(context) : next());
             });
         }
     }

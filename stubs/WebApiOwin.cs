@@ -1,5 +1,5 @@
-// Stand-in for the package Microsoft.AspNet.WebApi.Owin, which the package registry does not serve: hands each
-// request to Web API's HttpServer, with the request's user as the principal, and its answer back.
+// Stand-in for the package Microsoft.AspNet.WebApi.Owin: hands each request to Web API's HttpServer, with the
+// request's user as the principal, and its answer back.
 using System.Web.Http;
 using System.Web.Http.Controllers;
 using Microsoft.Owin;
@@ -17,10 +17,7 @@ namespace Owin
                 var message = new HttpRequestMessage(new HttpMethod(request.Method), request.Uri) { Content = new StreamContent(request.Body) };
                 foreach (string name in request.Headers)
                 {
-                    if (!message.Headers.TryAddWithoutValidation(name, request.Headers.GetValues(name)))
-                    {
-                        message.Content.Headers.TryAddWithoutValidation(name, request.Headers.GetValues(name));
-                    }
+                    _ = message.Headers.TryAddWithoutValidation(name, request.Headers[name]) || message.Content.Headers.TryAddWithoutValidation(name, request.Headers[name]);
                 }
                 message.Properties["MS_OwinContext"] = context;
                 message.SetRequestContext(new HttpRequestContext { Principal = request.User, Configuration = configuration });

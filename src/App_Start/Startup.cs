@@ -33,7 +33,7 @@ namespace AukcniSystemAPI
                 AllowInsecureHttp = true
             });
 
-            HttpConfiguration config = new HttpConfiguration();
+            var config = new HttpConfiguration();
             config.MapHttpAttributeRoutes();
             app.UseWebApi(config);
         }

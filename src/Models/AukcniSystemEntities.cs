@@ -12,11 +12,6 @@ namespace AukcniSystemAPI.Models
     [DbConfigurationType(typeof(SQLiteConfiguration))]
     public class AukcniSystemEntities : DbContext
     {
-        static AukcniSystemEntities()
-        {
-            Database.SetInitializer<AukcniSystemEntities>(null);
-        }
-
         public AukcniSystemEntities()
             : base(new SQLiteConnection("Data Source=|DataDirectory|AukcniSystem.db"), true)
         {
@@ -35,23 +30,23 @@ namespace AukcniSystemAPI.Models
         {
             modelBuilder.Conventions.Remove<PluralizingTableNameConvention>();
             modelBuilder.Properties<int>().Where(x => x.Name.EndsWith("_ID")).Configure(x => x.IsKey());
-            modelBuilder.Entity<Product>().HasRequired(x => x.User).WithMany(x => x.Product).HasForeignKey(x => x.User_FK);
+            var user = modelBuilder.Entity<User>();
+            user.HasMany(x => x.Product).WithRequired(x => x.User).HasForeignKey(x => x.User_FK);
+            user.HasMany(x => x.Bid).WithRequired(x => x.User).HasForeignKey(x => x.User_FK);
+            user.HasMany(x => x.Notification).WithRequired(x => x.User).HasForeignKey(x => x.User_FK);
+            user.HasMany(x => x.Message).WithRequired(x => x.User1).HasForeignKey(x => x.UserRecipient_FK);
+            user.HasMany(x => x.Score).WithRequired(x => x.User).HasForeignKey(x => x.User_FK);
+            user.HasMany(x => x.FavoriteProduct).WithMany().Map(x => x.ToTable("FavoriteProduct").MapLeftKey("User_FK").MapRightKey("Product_FK"));
             modelBuilder.Entity<Product>().HasRequired(x => x.State).WithMany().HasForeignKey(x => x.State_FK);
-            modelBuilder.Entity<Bid>().HasRequired(x => x.Product).WithMany(x => x.Bid).HasForeignKey(x => x.Product_FK);
-            modelBuilder.Entity<Bid>().HasRequired(x => x.User).WithMany(x => x.Bid).HasForeignKey(x => x.User_FK);
-            modelBuilder.Entity<Notification>().HasRequired(x => x.User).WithMany(x => x.Notification).HasForeignKey(x => x.User_FK);
+            modelBuilder.Entity<Product>().HasMany(x => x.Bid).WithRequired(x => x.Product).HasForeignKey(x => x.Product_FK);
             modelBuilder.Entity<Notification>().HasRequired(x => x.Product).WithMany().HasForeignKey(x => x.Product_FK);
             modelBuilder.Entity<Message>().HasRequired(x => x.User).WithMany().HasForeignKey(x => x.UserInsert_FK);
-            modelBuilder.Entity<Message>().HasRequired(x => x.User1).WithMany(x => x.Message).HasForeignKey(x => x.UserRecipient_FK);
-            modelBuilder.Entity<Score>().HasRequired(x => x.User).WithMany(x => x.Score).HasForeignKey(x => x.User_FK);
             modelBuilder.Entity<Score>().HasRequired(x => x.User1).WithMany().HasForeignKey(x => x.UserInsert_FK);
-            modelBuilder.Entity<User>().HasMany(x => x.FavoriteProduct).WithMany()
-                .Map(x => x.ToTable("FavoriteProduct").MapLeftKey("User_FK").MapRightKey("Product_FK"));
         }
     }
 
     /// <summary>
-    /// EF6 provider System.Data.SQLite, nastavený v kódu místo app.config.
+    /// EF6 nad System.Data.SQLite, nastavený v kódu; databázi nevytváří EF, ale schema.sql.
     /// </summary>
     public class SQLiteConfiguration : DbConfiguration
     {
@@ -59,6 +54,7 @@ namespace AukcniSystemAPI.Models
         {
             SetProviderFactory("System.Data.SQLite", SQLiteFactory.Instance);
             SetProviderServices("System.Data.SQLite", (DbProviderServices)SQLiteProviderFactory.Instance.GetService(typeof(DbProviderServices)));
+            SetDatabaseInitializer<AukcniSystemEntities>(null);
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 namespace AukcniSystemAPI.Models
 {
     /// <summary>
-    /// Product in auction; only DataMember columns are serialized.
+    /// Product in auction, owned by User; Cost is the starting cost.
     /// </summary>
     [DataContract]
     public class Product
@@ -18,18 +18,12 @@ namespace AukcniSystemAPI.Models
         public int Product_ID { get; set; }
         [DataMember]
         public string Title { get; set; }
-        /// <summary>
-        /// Starting cost, used while the product has no bid
-        /// </summary>
         [DataMember]
         public decimal Cost { get; set; }
         [DataMember]
         public System.DateTime DateTimeEnd { get; set; }
         [DataMember]
         public int State_FK { get; set; }
-        /// <summary>
-        /// Owner of the product
-        /// </summary>
         [DataMember]
         public int User_FK { get; set; }
 

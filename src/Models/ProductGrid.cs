@@ -11,9 +11,6 @@ namespace AukcniSystemAPI.Models
         public System.DateTime dateTimeEnd { get; set; }
         public string title { get; set; }
         public string state { get; set; }
-        /// <summary>
-        /// Highest bid of the user on this product
-        /// </summary>
         public decimal userBid { get; set; }
     }
 }

@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 namespace AukcniSystemAPI.Models
 {
     /// <summary>
-    /// Auction user, matched to the identity user by email; only DataMember columns are serialized.
+    /// Auction user, matched to the identity user by email; Message and Score are the received ones.
     /// </summary>
     [DataContract]
     public class User
@@ -27,13 +27,7 @@ namespace AukcniSystemAPI.Models
         public virtual ICollection<Product> Product { get; set; }
         public virtual ICollection<Bid> Bid { get; set; }
         public virtual ICollection<Notification> Notification { get; set; }
-        /// <summary>
-        /// Received messages (Message.User1)
-        /// </summary>
         public virtual ICollection<Message> Message { get; set; }
-        /// <summary>
-        /// Received ratings (Score.User)
-        /// </summary>
         public virtual ICollection<Score> Score { get; set; }
         public virtual ICollection<Product> FavoriteProduct { get; set; }
     }

@@ -244,6 +244,8 @@ namespace AukcniSystemAPI.Repository
         public void SetFavoriteProduct(int produkt_Id, string userEmail)
         {
             User user = dbContext.User.Where(x => x.Email.Equals(userEmail)).First();
+            user.FavoriteProduct.Add(dbContext.Product.Find(produkt_Id));
+            dbContext.SaveChanges();
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Net.Sockets;
 using System.Text.Json.Nodes;
+using AukcniSystemAPI.Models;
 using Microsoft.Owin.Hosting;
 using Xunit;
 
@@ -20,36 +21,46 @@ namespace AukcniSystemAPI.Tests
             AppDomain.CurrentDomain.SetData("DataDirectory", Directory.CreateTempSubdirectory().FullName);
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            Root = "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+            string root = "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
             listener.Stop();
-            server = WebApp.Start<Startup>(Root);
-            Client = new HttpClient(new HttpClientHandler { UseCookies = false, AllowAutoRedirect = false }) { BaseAddress = new Uri(Root) };
+            server = WebApp.Start<Startup>(root);
+            Client = new HttpClient(new HttpClientHandler { UseCookies = false, AllowAutoRedirect = false }) { BaseAddress = new Uri(root) };
         }
 
-        public string Root { get; }
         public HttpClient Client { get; }
-
-        public Task<HttpResponseMessage> Register(object body) => Client.PostAsJsonAsync("api/Account/Register", body);
 
         public Task<HttpResponseMessage> LogIn(string email, string password = "Heslo123") =>
             Client.PostAsync("Token", new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "password", ["username"] = email, ["password"] = password }));
 
-        /// <summary>A new registered user, logged in: its email and access token.</summary>
-        public async Task<(string Email, string Token)> NewUser()
+        /// <summary>A new registered user and a client that sends its access token.</summary>
+        public async Task<(string Email, HttpClient Client)> NewUser()
         {
             string email = Guid.NewGuid().ToString("N") + "@test.cz";
-            await Register(new { Email = email, Password = "Heslo123" });
-            return (email, (string)JsonNode.Parse(await (await LogIn(email)).Content.ReadAsStringAsync())["access_token"]);
+            await Client.PostAsJsonAsync("api/Account/Register", new { Email = email, Password = "Heslo123" });
+            var client = new HttpClient { BaseAddress = Client.BaseAddress };
+            client.DefaultRequestHeaders.Authorization = new("Bearer", (string)(await (await LogIn(email)).Content.ReadFromJsonAsync<JsonNode>())["access_token"]);
+            return (email, client);
         }
 
-        public Task<HttpResponseMessage> Send(HttpMethod method, string path, string token, object body = null)
+        public static void Save(Action<AukcniSystemEntities> change)
         {
-            var request = new HttpRequestMessage(method, path) { Content = body == null ? null : JsonContent.Create(body) };
-            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-            return Client.SendAsync(request);
+            using var db = new AukcniSystemEntities();
+            change(db);
+            db.SaveChanges();
         }
 
-        public async Task<JsonNode> Get(string path, string token) => JsonNode.Parse(await (await Send(HttpMethod.Get, path, token)).Content.ReadAsStringAsync());
+        /// <summary>A product of owner with the bids (bidder's email, amount), through AukcniSystemEntities.</summary>
+        public static int AddProduct(string owner, DateTime end, params (string Email, decimal Amount)[] bids)
+        {
+            var product = new Product { Title = "Kolo", Cost = 50, DateTimeEnd = end, State_FK = 1 };
+            Save(db =>
+            {
+                product.User = db.User.Single(x => x.Email == owner);
+                bids.ToList().ForEach(bid => product.Bid.Add(new Bid { Amount = bid.Amount, User = db.User.Single(x => x.Email == bid.Email), Insert = DateTime.Now }));
+                db.Product.Add(product);
+            });
+            return product.Product_ID;
+        }
 
         public void Dispose() => server.Dispose();
     }
