@@ -43,6 +43,18 @@ namespace AukcniSystemAPI.Controllers
         [Route("Score")]
         public ICollection<Score> GetScore(string email) => userRepository.GetUserScore(email);
 
+        [Authorize(Roles = "Admin")]
+        [Route("")]
+        public List<UserData> Get() => userRepository.GetUsers();
+
+        [Authorize(Roles = "Admin")]
+        [Route("{id:int}")]
+        public IHttpActionResult Delete(int id)
+        {
+            userRepository.UserDelete(id);
+            return Ok();
+        }
+
         [Route("Favorite/{id:int}")]
         public IHttpActionResult PostFavorite(int id)
         {

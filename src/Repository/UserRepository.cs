@@ -170,16 +170,16 @@ namespace AukcniSystemAPI.Repository
                 user.Notification.Clear();
                 user.Message.Clear();
 
-                foreach (var product in user.Product)
+                foreach (var product in user.Product.ToList())
                 {
                     // Each owned product goes through ProductRepository, which uses its own
-                    // context rather than this one.
+                    // context and deletes it at once, so this context stops tracking it.
                     productRepository.DelteProduct(product.Product_ID);
+                    dbContext.Entry(product).State = EntityState.Detached;
                 }
-                user.Product.Clear();
 
-                // The user row is removed last, once its dependent rows are gone, and a single
-                // SaveChanges commits it all.
+                // The user row is removed last, once its dependent rows are gone; the products are
+                // deleted already, and this SaveChanges commits the rest.
                 dbContext.User.Remove(user);
                 dbContext.SaveChanges();
             }

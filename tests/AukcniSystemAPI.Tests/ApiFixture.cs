@@ -33,10 +33,14 @@ namespace AukcniSystemAPI.Tests
             Client.PostAsync("Token", new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "password", ["username"] = email, ["password"] = password }));
 
         /// <summary>A new registered user and a client that sends its access token.</summary>
-        public async Task<(string Email, HttpClient Client)> NewUser()
+        public async Task<(string Email, HttpClient Client)> NewUser(bool admin = false)
         {
             string email = Guid.NewGuid().ToString("N") + "@test.cz";
             await Client.PostAsJsonAsync("api/Account/Register", new { Email = email, Password = "Heslo123" });
+            if (admin)
+            {
+                Save(db => db.Database.ExecuteSqlCommand("INSERT INTO AspNetUserRoles SELECT Id, '1' FROM AspNetUsers WHERE UserName = @p0", email));
+            }
             var client = new HttpClient { BaseAddress = Client.BaseAddress };
             client.DefaultRequestHeaders.Authorization = new("Bearer", (string)(await (await LogIn(email)).Content.ReadFromJsonAsync<JsonNode>())["access_token"]);
             return (email, client);

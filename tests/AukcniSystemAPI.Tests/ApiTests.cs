@@ -114,5 +114,42 @@ namespace AukcniSystemAPI.Tests
             ApiFixture.Save(db => db.BanedWords.Add(new BanedWords { Word = "blbec" }));
             Assert.Equal(["blbec"], await (await api.NewUser()).Client.GetFromJsonAsync<string[]>("api/BanedWords?text=Ty BLBEC, blbec!"));
         }
+
+        // Admin jobs
+
+        [Fact]
+        public async Task AdminListsUsersAndDeletesOwnerOfProductWithBidsNoticesAndMessage()
+        {
+            var admin = await api.NewUser(true);
+            var owner = await api.NewUser();
+            var other = await api.NewUser();
+            int product = ApiFixture.AddProduct(owner.Email, DateTime.Now.AddDays(1), (other.Email, 100));
+            ApiFixture.AddProduct(other.Email, DateTime.Now.AddDays(1), (owner.Email, 100));
+            ApiFixture.Save(db =>
+            {
+                var user = db.User.Single(x => x.Email == owner.Email);
+                user.Notification.Add(new Notification { NotificationMessage = "Nová", Insert = DateTime.Now, Product_FK = product });
+                user.Message.Add(new Message { Message1 = "Ahoj", Insert = DateTime.Now, User = db.User.Single(x => x.Email == other.Email) });
+            });
+            int id = (await admin.Client.GetFromJsonAsync<UserData[]>("api/User")).Single(x => x.Email == owner.Email).User_ID;
+            Assert.Equal(HttpStatusCode.OK, (await admin.Client.DeleteAsync("api/User/" + id)).StatusCode);
+
+            using var db = new AukcniSystemEntities();
+            Assert.Null(db.User.Find(id));
+            Assert.Null(db.Product.Find(product));
+            Assert.Empty(db.Bid.Where(x => x.Product_FK == product || x.User_FK == id));
+            Assert.Single(db.User.Single(x => x.Email == other.Email).Product);
+            int users = db.User.Count();
+            Assert.Equal(HttpStatusCode.OK, (await admin.Client.DeleteAsync("api/User/0")).StatusCode);
+            Assert.Equal(users, db.User.Count());
+        }
+
+        [Fact]
+        public async Task UserWithoutAdminRoleIsRefusedListAndDelete()
+        {
+            var user = await api.NewUser();
+            Assert.Equal(HttpStatusCode.Unauthorized, (await user.Client.GetAsync("api/User")).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, (await user.Client.DeleteAsync("api/User/1")).StatusCode);
+        }
     }
 }
