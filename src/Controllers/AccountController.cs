@@ -20,7 +20,6 @@ namespace AukcniSystemAPI.Controllers
     [RoutePrefix("api/Account")]
     public class AccountController : ApiController
     {
-        // POST api/Account/Register
         [Route("Register")]
         public async Task<IHttpActionResult> Register(RegisterBindingModel model)
         {

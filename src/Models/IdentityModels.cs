@@ -10,10 +10,9 @@ namespace AukcniSystemAPI.Models
     /// </summary>
     public class ApplicationUser : IdentityUser
     {
-        public async Task<ClaimsIdentity> GenerateUserIdentityAsync(UserManager<ApplicationUser> manager, string authenticationType)
+        public Task<ClaimsIdentity> GenerateUserIdentityAsync(UserManager<ApplicationUser> manager, string authenticationType)
         {
-            var userIdentity = await manager.CreateIdentityAsync(this, authenticationType);
-            return userIdentity;
+            return manager.CreateIdentityAsync(this, authenticationType);
         }
     }
 }

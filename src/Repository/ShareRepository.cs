@@ -62,9 +62,9 @@ namespace AukcniSystemAPI.Repository
                     });
                 } 
 
-                // One entry per bid, so a user who bid three times gets three end-of-auction
-                // notifications, the winner included.
-                List<User> userBetList = product.Bid.Select(x => x.User).ToList();
+                // One entry per bidder, however often they bid, so each bidder gets one
+                // end-of-auction notification, the winner included.
+                List<User> userBetList = product.Bid.Select(x => x.User).Distinct().ToList();
                 foreach (var userBid in userBetList)
                 {                   
                     userBid.Notification.Add(new Notification()

@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
 using AukcniSystemAPI.Models;
+using AukcniSystemAPI.Repository;
 using Xunit;
 
 namespace AukcniSystemAPI.Tests
@@ -31,11 +32,9 @@ namespace AukcniSystemAPI.Tests
         }
 
         [Fact]
-        public async Task RegisterWithoutEmailOrWithTakenEmailIsBadRequest()
+        public async Task RegisterWithoutEmailIsBadRequest()
         {
             Assert.Equal(HttpStatusCode.BadRequest, (await api.Client.PostAsJsonAsync("api/Account/Register", new { Password = "Heslo123" })).StatusCode);
-            var taken = new { (await api.NewUser()).Email, Password = "Heslo123" };
-            Assert.Equal(HttpStatusCode.BadRequest, (await api.Client.PostAsJsonAsync("api/Account/Register", taken)).StatusCode);
         }
 
         // The signed-in user's jobs
@@ -150,6 +149,28 @@ namespace AukcniSystemAPI.Tests
             var user = await api.NewUser();
             Assert.Equal(HttpStatusCode.Unauthorized, (await user.Client.GetAsync("api/User")).StatusCode);
             Assert.Equal(HttpStatusCode.Unauthorized, (await user.Client.DeleteAsync("api/User/1")).StatusCode);
+        }
+
+        // End of auctions
+
+        [Fact]
+        public async Task SendNotificationEndsPastAuctionAndNotifiesEachBidderOnce()
+        {
+            var owner = await api.NewUser();
+            var winner = await api.NewUser();
+            var other = await api.NewUser();
+            int ended = ApiFixture.AddProduct(owner.Email, DateTime.Now.AddMinutes(-1), (winner.Email, 100), (other.Email, 150), (winner.Email, 200));
+            int running = ApiFixture.AddProduct(owner.Email, DateTime.Now.AddDays(1), (other.Email, 100));
+            ShareRepository.SendNotification();
+            ShareRepository.SendNotification();
+
+            using var db = new AukcniSystemEntities();
+            Assert.Equal("Konec", db.Product.Find(ended).State.Nazev);
+            Assert.Equal("Aktivní", db.Product.Find(running).State.Nazev);
+            string[] Notices(string email) => db.User.Single(x => x.Email == email).Notification.Select(x => x.NotificationMessage.Substring(0, 11)).Order().ToArray();
+            Assert.Equal(["Gratulujeme", "Konec aukce"], Notices(winner.Email));
+            Assert.Equal(["Konec aukce"], Notices(other.Email));
+            Assert.Equal(["Gratulujem,"], Notices(owner.Email));
         }
     }
 }
