@@ -1,5 +1,4 @@
-// Stand-in for the packages Microsoft.AspNet.Identity.Core, .EntityFramework and .Owin: users with passwords hashed
-// as ASP.NET Identity 2 stores them, and their roles, in the tables AspNetUsers, AspNetRoles and AspNetUserRoles.
+// Stand-in for Microsoft.AspNet.Identity.Core, .EntityFramework and .Owin: users, Identity 2 password hashes, roles.
 using System.Data.Entity;
 using System.Security.Claims;
 using System.Security.Cryptography;
@@ -17,7 +16,6 @@ namespace Microsoft.AspNet.Identity
 
     public class UserManager<TUser>(UserStore<TUser> store) : IDisposable where TUser : IdentityUser
     {
-        /// <summary>The user with this name and password, else null.</summary>
         public async Task<TUser> FindAsync(string userName, string password)
         {
             TUser user = await store.FindByNameAsync(userName);
@@ -95,10 +93,6 @@ namespace Owin
 {
     public static class IdentityAppBuilderExtensions
     {
-        public static IAppBuilder CreatePerOwinContext<T>(this IAppBuilder app, Func<T> createCallback) where T : class, IDisposable =>
-            app.CreatePerOwinContext<T>((options, context) => createCallback());
-
-        /// <summary>One T for each request, disposed when it ends.</summary>
         public static IAppBuilder CreatePerOwinContext<T>(this IAppBuilder app, Func<IdentityFactoryOptions<T>, IOwinContext, T> createCallback) where T : class, IDisposable =>
             app.Use(async (context, next) =>
             {

@@ -1,4 +1,4 @@
-// Stand-in for the packages Owin, Microsoft.Owin, .Hosting and .Host.HttpListener: the pipeline, served by HttpListener.
+// Stand-in for Owin, Microsoft.Owin, .Hosting and .Host.HttpListener: the pipeline, served by HttpListener.
 using System.Collections.Specialized;
 using System.Net;
 using System.Security.Claims;
@@ -23,24 +23,19 @@ namespace Microsoft.Owin
         HttpListenerResponse Response { get; }
         Security.AuthenticationManager Authentication { get; }
         T Get<T>(string key);
-        IOwinContext Set<T>(string key, T value);
+        void Set<T>(string key, T value);
     }
 
-    public class OwinContext : IOwinContext
+    public class OwinContext(HttpListenerContext context) : IOwinContext
     {
         private readonly Dictionary<string, object> environment = new();
+        private OwinRequest request;
 
-        public OwinContext(HttpListenerContext context)
-        {
-            Request = new OwinRequest(context.Request, this);
-            Response = context.Response;
-        }
-
-        public OwinRequest Request { get; }
-        public HttpListenerResponse Response { get; }
+        public OwinRequest Request => request ??= new OwinRequest(context.Request, this);
+        public HttpListenerResponse Response => context.Response;
         public Security.AuthenticationManager Authentication { get; } = new();
         public T Get<T>(string key) => environment.TryGetValue(key, out object value) ? (T)value : default;
-        public IOwinContext Set<T>(string key, T value) { environment[key] = value; return this; }
+        public void Set<T>(string key, T value) => environment[key] = value;
     }
 
     public class OwinRequest(HttpListenerRequest request, IOwinContext context)
@@ -49,7 +44,9 @@ namespace Microsoft.Owin
         public string Method => request.HttpMethod;
         public Uri Uri => request.Url;
         public string Path => request.Url.AbsolutePath;
+        public NameValueCollection Query => request.QueryString;
         public NameValueCollection Headers => request.Headers;
+        public CookieCollection Cookies => request.Cookies;
         public Stream Body => request.InputStream;
         public IPrincipal User { get; set; }
         public async Task<NameValueCollection> ReadFormAsync() => HttpUtility.ParseQueryString(await new StreamReader(Body).ReadToEndAsync());
@@ -65,7 +62,6 @@ namespace Microsoft.Owin.Security
 {
     public class AuthenticationManager
     {
-        /// <summary>The identity that this request signed in, if any.</summary>
         public ClaimsIdentity SignedIn { get; private set; }
         public void SignIn(params ClaimsIdentity[] identities) => SignedIn = identities[0];
     }
@@ -75,7 +71,7 @@ namespace Microsoft.Owin.Hosting
 {
     public static class WebApp
     {
-        /// <summary>Serves the pipeline that TStartup.Configuration builds at url until the result is disposed.</summary>
+        // Serves what TStartup.Configuration builds until the result is disposed
         public static IDisposable Start<TStartup>(string url)
         {
             var app = new AppBuilder();
@@ -102,9 +98,8 @@ namespace Microsoft.Owin.Hosting
                 {
                     await Run(new OwinContext(context), 0);
                 }
-                catch (Exception e)
+                catch
                 {
-                    Console.Error.WriteLine(e);
                     context.Response.StatusCode = 500;
                 }
                 context.Response.Close();

@@ -1,5 +1,4 @@
-// Stand-in for the package Microsoft.AspNet.WebApi.Owin: hands each request to Web API's HttpServer, with the
-// request's user as the principal, and its answer back.
+// Stand-in for Microsoft.AspNet.WebApi.Owin: each request goes to Web API's HttpServer with its user as principal.
 using System.Web.Http;
 using System.Web.Http.Controllers;
 using Microsoft.Owin;

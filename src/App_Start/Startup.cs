@@ -19,15 +19,16 @@ namespace AukcniSystemAPI
                 // Prázdná databáze dostane tabulky a výchozí řádky z App_Data/schema.sql
                 if (dbContext.Database.SqlQuery<long>("SELECT COUNT(*) FROM sqlite_master").Single() == 0)
                 {
-                    dbContext.Database.ExecuteSqlCommand(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data", "schema.sql")));
+                    dbContext.Database.ExecuteSqlCommand(File.ReadAllText(AppContext.BaseDirectory + "App_Data/schema.sql"));
                 }
             }
 
-            app.CreatePerOwinContext(() => new AukcniSystemEntities());
+            app.CreatePerOwinContext<AukcniSystemEntities>((options, context) => new AukcniSystemEntities());
             app.CreatePerOwinContext<ApplicationUserManager>(ApplicationUserManager.Create);
             app.UseOAuthBearerTokens(new OAuthAuthorizationServerOptions
             {
                 TokenEndpointPath = new PathString("/Token"),
+                AuthorizeEndpointPath = new PathString("/Authorize"),
                 Provider = new ApplicationOAuthProvider("self"),
                 AccessTokenExpireTimeSpan = TimeSpan.FromDays(14),
                 AllowInsecureHttp = true

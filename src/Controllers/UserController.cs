@@ -5,9 +5,6 @@ using AukcniSystemAPI.Repository;
 
 namespace AukcniSystemAPI.Controllers
 {
-    /// <summary>
-    /// Jobs of the signed-in user, whose email is User.Identity.Name
-    /// </summary>
     [Authorize]
     [RoutePrefix("api/User")]
     public class UserController : ApiController

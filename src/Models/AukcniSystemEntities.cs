@@ -9,7 +9,6 @@ namespace AukcniSystemAPI.Models
     /// <summary>
     /// Databáze aukčního systému: soubor SQLite, tabulky vytváří App_Data/schema.sql.
     /// </summary>
-    [DbConfigurationType(typeof(SQLiteConfiguration))]
     public class AukcniSystemEntities : DbContext
     {
         public AukcniSystemEntities()
@@ -17,14 +16,14 @@ namespace AukcniSystemAPI.Models
         {
         }
 
-        public virtual DbSet<Product> Product { get; set; }
-        public virtual DbSet<State> State { get; set; }
-        public virtual DbSet<BanedWords> BanedWords { get; set; }
-        public virtual DbSet<User> User { get; set; }
-        public virtual DbSet<Bid> Bid { get; set; }
-        public virtual DbSet<Notification> Notification { get; set; }
-        public virtual DbSet<Message> Message { get; set; }
-        public virtual DbSet<Score> Score { get; set; }
+        public DbSet<Product> Product { get; set; }
+        public DbSet<State> State { get; set; }
+        public DbSet<BanedWords> BanedWords { get; set; }
+        public DbSet<User> User { get; set; }
+        public DbSet<Bid> Bid { get; set; }
+        public DbSet<Notification> Notification { get; set; }
+        public DbSet<Message> Message { get; set; }
+        public DbSet<Score> Score { get; set; }
 
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {
@@ -45,9 +44,7 @@ namespace AukcniSystemAPI.Models
         }
     }
 
-    /// <summary>
-    /// EF6 nad System.Data.SQLite, nastavený v kódu; databázi nevytváří EF, ale schema.sql.
-    /// </summary>
+    // EF6 nad System.Data.SQLite; databázi nevytváří EF, ale schema.sql
     public class SQLiteConfiguration : DbConfiguration
     {
         public SQLiteConfiguration()

@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using AukcniSystemAPI.Models;
 using Microsoft.Owin.Hosting;
-using Xunit;
 
 namespace AukcniSystemAPI.Tests
 {
@@ -41,9 +40,8 @@ namespace AukcniSystemAPI.Tests
             {
                 Save(db => db.Database.ExecuteSqlCommand("INSERT INTO AspNetUserRoles SELECT Id, '1' FROM AspNetUsers WHERE UserName = @p0", email));
             }
-            var client = new HttpClient { BaseAddress = Client.BaseAddress };
-            client.DefaultRequestHeaders.Authorization = new("Bearer", (string)(await (await LogIn(email)).Content.ReadFromJsonAsync<JsonNode>())["access_token"]);
-            return (email, client);
+            var token = await (await LogIn(email)).Content.ReadFromJsonAsync<JsonNode>();
+            return (email, new HttpClient { BaseAddress = Client.BaseAddress, DefaultRequestHeaders = { Authorization = new("Bearer", (string)token["access_token"]) } });
         }
 
         public static void Save(Action<AukcniSystemEntities> change)
@@ -53,10 +51,10 @@ namespace AukcniSystemAPI.Tests
             db.SaveChanges();
         }
 
-        /// <summary>A product of owner with the bids (bidder's email, amount), through AukcniSystemEntities.</summary>
-        public static int AddProduct(string owner, DateTime end, params (string Email, decimal Amount)[] bids)
+        /// <summary>A product of owner with bids, made through AukcniSystemEntities.</summary>
+        public static int AddProduct(string owner, int daysToEnd, params (string Email, decimal Amount)[] bids)
         {
-            var product = new Product { Title = "Kolo", Cost = 50, DateTimeEnd = end, State_FK = 1 };
+            var product = new Product { Title = "Kolo", Cost = 50, DateTimeEnd = DateTime.Now.AddDays(daysToEnd), State_FK = 1 };
             Save(db =>
             {
                 product.User = db.User.Single(x => x.Email == owner);
@@ -68,7 +66,4 @@ namespace AukcniSystemAPI.Tests
 
         public void Dispose() => server.Dispose();
     }
-
-    [CollectionDefinition("Api")]
-    public class ApiCollection : ICollectionFixture<ApiFixture> { }
 }

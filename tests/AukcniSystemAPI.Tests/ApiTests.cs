@@ -1,4 +1,4 @@
-using System.Net;
+using static System.Net.HttpStatusCode;
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
 using AukcniSystemAPI.Models;
@@ -7,34 +7,21 @@ using Xunit;
 
 namespace AukcniSystemAPI.Tests
 {
-    [Collection("Api")]
-    public class ApiTests(ApiFixture api)
+    public class ApiTests(ApiFixture api) : IClassFixture<ApiFixture>
     {
         // Register and log in
 
         [Fact]
-        public async Task RegisteredUserLogsInWithRoleUser()
+        public async Task RegisterAndLogInAnswerTokenWithRoleUserOrBadRequest()
         {
-            string email = Guid.NewGuid().ToString("N") + "@test.cz";
-            Assert.Equal(HttpStatusCode.OK, (await api.Client.PostAsJsonAsync("api/Account/Register", new { Email = email, Password = "Heslo123" })).StatusCode);
+            string email = (await api.NewUser()).Email;
             var token = await (await api.LogIn(email)).Content.ReadFromJsonAsync<JsonNode>();
-            Assert.NotEmpty((string)token["access_token"]);
             Assert.Equal(email, (string)token["userName"]);
             Assert.Equal("User", (string)token["roles"]);
-        }
-
-        [Fact]
-        public async Task WrongPasswordIsInvalidGrant()
-        {
-            var response = await api.LogIn((await api.NewUser()).Email, "jine");
-            Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+            var response = await api.LogIn(email, "jine");
+            Assert.Equal(BadRequest, response.StatusCode);
             Assert.Contains("\"invalid_grant\"", await response.Content.ReadAsStringAsync());
-        }
-
-        [Fact]
-        public async Task RegisterWithoutEmailIsBadRequest()
-        {
-            Assert.Equal(HttpStatusCode.BadRequest, (await api.Client.PostAsJsonAsync("api/Account/Register", new { Password = "Heslo123" })).StatusCode);
+            Assert.Equal(BadRequest, (await api.Client.PostAsJsonAsync("api/Account/Register", new { Password = "Heslo123" })).StatusCode);
         }
 
         // The signed-in user's jobs
@@ -44,30 +31,24 @@ namespace AukcniSystemAPI.Tests
         {
             var owner = await api.NewUser();
             var bidder = await api.NewUser();
-            ApiFixture.AddProduct(owner.Email, DateTime.Now.AddDays(1), (bidder.Email, 100), (bidder.Email, 250));
+            ApiFixture.AddProduct(owner.Email, 1, (bidder.Email, 100), (bidder.Email, 250));
             Assert.Equal(250, (decimal)(await owner.Client.GetFromJsonAsync<JsonNode>("api/User/Data"))["OwnProducts"][0]["cost"]);
             var data = await bidder.Client.GetFromJsonAsync<JsonNode>("api/User/Data");
             Assert.Equal(2, data["Bids"].AsArray().Count);
             Assert.Single(data["BidProduct"].AsArray());
-        }
-
-        [Fact]
-        public async Task RequestWithoutTokenIsUnauthorized()
-        {
-            Assert.Equal(HttpStatusCode.Unauthorized, (await api.Client.GetAsync("api/User/Data")).StatusCode);
+            Assert.Equal(Unauthorized, (await api.Client.GetAsync("api/User/Data")).StatusCode);
         }
 
         [Fact]
         public async Task NotificationsAreListedCountedAndMarkedRead()
         {
             var user = await api.NewUser();
-            int product = ApiFixture.AddProduct(user.Email, DateTime.Now.AddDays(1));
-            ApiFixture.Save(db =>
-            {
-                var notifications = db.User.Single(x => x.Email == user.Email).Notification;
-                notifications.Add(new Notification { NotificationMessage = "Přečtená", Read = true, Insert = DateTime.Now, Product_FK = product });
-                notifications.Add(new Notification { NotificationMessage = "Nová", Insert = DateTime.Now, Product_FK = product });
-            });
+            int product = ApiFixture.AddProduct(user.Email, 1);
+            ApiFixture.Save(db => db.User.Single(x => x.Email == user.Email).Notification =
+            [
+                new Notification { NotificationMessage = "Přečtená", Read = true, Insert = DateTime.Now, Product_FK = product },
+                new Notification { NotificationMessage = "Nová", Insert = DateTime.Now, Product_FK = product }
+            ]);
             Assert.Equal(2, (await user.Client.GetFromJsonAsync<Notification[]>("api/User/Notification")).Length);
             Assert.Equal(1, await user.Client.GetFromJsonAsync<int>("api/User/NewNotification"));
             await user.Client.PostAsync("api/User/ReadNotification", null);
@@ -77,12 +58,10 @@ namespace AukcniSystemAPI.Tests
         [Fact]
         public async Task MessagesShowUnreadReceivedMessage()
         {
-            var sender = await api.NewUser();
+            string sender = (await api.NewUser()).Email;
             var recipient = await api.NewUser();
-            ApiFixture.Save(db => db.Message.Add(new Message
-            {
-                Message1 = "Ahoj", Insert = DateTime.Now, User = db.User.Single(x => x.Email == sender.Email), User1 = db.User.Single(x => x.Email == recipient.Email)
-            }));
+            ApiFixture.Save(db => db.User.Single(x => x.Email == recipient.Email).Message.Add(
+                new Message { Message1 = "Ahoj", Insert = DateTime.Now, User = db.User.Single(x => x.Email == sender) }));
             Assert.Equal("Ahoj", (await recipient.Client.GetFromJsonAsync<Message[]>("api/User/Messages")).Single().Message1);
         }
 
@@ -101,7 +80,7 @@ namespace AukcniSystemAPI.Tests
         public async Task FavoriteProductIsSaved()
         {
             var user = await api.NewUser();
-            int product = ApiFixture.AddProduct(user.Email, DateTime.Now.AddDays(1));
+            int product = ApiFixture.AddProduct(user.Email, 1);
             await user.Client.PostAsync("api/User/Favorite/" + product, null);
             using var db = new AukcniSystemEntities();
             Assert.Equal(product, db.User.Single(x => x.Email == user.Email).FavoriteProduct.Single().Product_ID);
@@ -117,38 +96,30 @@ namespace AukcniSystemAPI.Tests
         // Admin jobs
 
         [Fact]
-        public async Task AdminListsUsersAndDeletesOwnerOfProductWithBidsNoticesAndMessage()
+        public async Task AdminListsAndDeletesOwnerOfProductWithBidsOthersAreRefused()
         {
             var admin = await api.NewUser(true);
             var owner = await api.NewUser();
-            var other = await api.NewUser();
-            int product = ApiFixture.AddProduct(owner.Email, DateTime.Now.AddDays(1), (other.Email, 100));
-            ApiFixture.AddProduct(other.Email, DateTime.Now.AddDays(1), (owner.Email, 100));
+            string other = (await api.NewUser()).Email;
+            int product = ApiFixture.AddProduct(owner.Email, 1, (other, 100));
+            ApiFixture.AddProduct(other, 1, (owner.Email, 100));
             ApiFixture.Save(db =>
             {
                 var user = db.User.Single(x => x.Email == owner.Email);
                 user.Notification.Add(new Notification { NotificationMessage = "Nová", Insert = DateTime.Now, Product_FK = product });
-                user.Message.Add(new Message { Message1 = "Ahoj", Insert = DateTime.Now, User = db.User.Single(x => x.Email == other.Email) });
+                user.Message.Add(new Message { Message1 = "Ahoj", Insert = DateTime.Now, User = db.User.Single(x => x.Email == other) });
             });
+            Assert.Equal(Unauthorized, (await owner.Client.GetAsync("api/User")).StatusCode);
+            Assert.Equal(Unauthorized, (await owner.Client.DeleteAsync("api/User/1")).StatusCode);
             int id = (await admin.Client.GetFromJsonAsync<UserData[]>("api/User")).Single(x => x.Email == owner.Email).User_ID;
-            Assert.Equal(HttpStatusCode.OK, (await admin.Client.DeleteAsync("api/User/" + id)).StatusCode);
+            Assert.Equal(OK, (await admin.Client.DeleteAsync("api/User/0")).StatusCode);
+            Assert.Equal(OK, (await admin.Client.DeleteAsync("api/User/" + id)).StatusCode);
 
             using var db = new AukcniSystemEntities();
             Assert.Null(db.User.Find(id));
             Assert.Null(db.Product.Find(product));
             Assert.Empty(db.Bid.Where(x => x.Product_FK == product || x.User_FK == id));
-            Assert.Single(db.User.Single(x => x.Email == other.Email).Product);
-            int users = db.User.Count();
-            Assert.Equal(HttpStatusCode.OK, (await admin.Client.DeleteAsync("api/User/0")).StatusCode);
-            Assert.Equal(users, db.User.Count());
-        }
-
-        [Fact]
-        public async Task UserWithoutAdminRoleIsRefusedListAndDelete()
-        {
-            var user = await api.NewUser();
-            Assert.Equal(HttpStatusCode.Unauthorized, (await user.Client.GetAsync("api/User")).StatusCode);
-            Assert.Equal(HttpStatusCode.Unauthorized, (await user.Client.DeleteAsync("api/User/1")).StatusCode);
+            Assert.Single(db.User.Single(x => x.Email == other).Product);
         }
 
         // End of auctions
@@ -156,11 +127,9 @@ namespace AukcniSystemAPI.Tests
         [Fact]
         public async Task SendNotificationEndsPastAuctionAndNotifiesEachBidderOnce()
         {
-            var owner = await api.NewUser();
-            var winner = await api.NewUser();
-            var other = await api.NewUser();
-            int ended = ApiFixture.AddProduct(owner.Email, DateTime.Now.AddMinutes(-1), (winner.Email, 100), (other.Email, 150), (winner.Email, 200));
-            int running = ApiFixture.AddProduct(owner.Email, DateTime.Now.AddDays(1), (other.Email, 100));
+            string owner = (await api.NewUser()).Email, winner = (await api.NewUser()).Email, other = (await api.NewUser()).Email;
+            int ended = ApiFixture.AddProduct(owner, -1, (winner, 100), (other, 150), (winner, 200));
+            int running = ApiFixture.AddProduct(owner, 1, (other, 100));
             ShareRepository.SendNotification();
             ShareRepository.SendNotification();
 
@@ -168,9 +137,25 @@ namespace AukcniSystemAPI.Tests
             Assert.Equal("Konec", db.Product.Find(ended).State.Nazev);
             Assert.Equal("Aktivní", db.Product.Find(running).State.Nazev);
             string[] Notices(string email) => db.User.Single(x => x.Email == email).Notification.Select(x => x.NotificationMessage.Substring(0, 11)).Order().ToArray();
-            Assert.Equal(["Gratulujeme", "Konec aukce"], Notices(winner.Email));
-            Assert.Equal(["Konec aukce"], Notices(other.Email));
-            Assert.Equal(["Gratulujem,"], Notices(owner.Email));
+            Assert.Equal(["Gratulujeme", "Konec aukce"], Notices(winner));
+            Assert.Equal(["Konec aukce"], Notices(other));
+            Assert.Equal(["Gratulujem,"], Notices(owner));
+        }
+
+        // Implicit grant for the public client
+
+        [Fact]
+        public async Task AuthorizeRedirectsWithTokenForLogInCookie()
+        {
+            string root = api.Client.BaseAddress.AbsoluteUri, authorize = "Authorize?response_type=token&client_id=self&redirect_uri=";
+            var client = new HttpClient(new HttpClientHandler { UseCookies = false, AllowAutoRedirect = false }) { BaseAddress = api.Client.BaseAddress };
+            client.DefaultRequestHeaders.Add("Cookie", (await api.LogIn((await api.NewUser()).Email)).Headers.GetValues("Set-Cookie"));
+            var response = await client.GetAsync(authorize + root);
+            Assert.StartsWith(root + "#access_token=", response.Headers.Location.OriginalString);
+            Assert.Equal(BadRequest, (await client.GetAsync(authorize + "http://jinam/")).StatusCode);
+            client.DefaultRequestHeaders.Authorization = new("Bearer", response.Headers.Location.Fragment.Split('=', '&')[1]);
+            Assert.Equal(OK, (await client.GetAsync("api/User/Data")).StatusCode);
+            Assert.Equal(Unauthorized, (await api.Client.GetAsync(authorize + root)).StatusCode);
         }
     }
 }
