@@ -7,9 +7,7 @@ using Microsoft.Owin.Hosting;
 
 namespace AukcniSystemAPI.Tests
 {
-    /// <summary>
-    /// The program's Startup served on a free localhost port, with its own data folder.
-    /// </summary>
+    /// <summary>The program's Startup on a free localhost port, with its own data folder.</summary>
     public class ApiFixture : IDisposable
     {
         private readonly IDisposable server;
@@ -30,7 +28,6 @@ namespace AukcniSystemAPI.Tests
         public Task<HttpResponseMessage> LogIn(string email, string password = "Heslo123") =>
             Client.PostAsync("Token", new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "password", ["username"] = email, ["password"] = password }));
 
-        /// <summary>A new registered user and a client that sends its access token.</summary>
         public async Task<(string Email, HttpClient Client)> NewUser(bool admin = false)
         {
             string email = Guid.NewGuid().ToString("N") + "@test.cz";
@@ -50,7 +47,6 @@ namespace AukcniSystemAPI.Tests
             db.SaveChanges();
         }
 
-        /// <summary>A product of owner with bids, made through AukcniSystemEntities.</summary>
         public static int AddProduct(string owner, int daysToEnd, params (string Email, decimal Amount)[] bids)
         {
             var product = new Product { Title = "Kolo", Cost = 50, DateTimeEnd = DateTime.Now.AddDays(daysToEnd), State_FK = 1 };
