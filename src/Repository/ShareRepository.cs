@@ -32,7 +32,7 @@ namespace AukcniSystemAPI.Repository
 
         public static void SendNotification()
         {
-            AukcniSystemEntities dbContext = new AukcniSystemEntities();
+            using AukcniSystemEntities dbContext = new AukcniSystemEntities();
             // Picks every product whose end time has passed and whose state is not yet "Konec";
             // the state change below keeps it from being picked again on the next run.
             IQueryable<Product> products = dbContext.Product.Where(x => !x.State.Nazev.Equals("Konec") && x.DateTimeEnd <= DateTime.Now);
@@ -76,6 +76,7 @@ namespace AukcniSystemAPI.Repository
                     });                    
                 }
 
+                if (userBidMax != null)
                 product.User.Notification.Add(new Notification()
                 {
                     NotificationMessage = "Gratulujem, Váš produkt: " + product.Title + " byl prodán.\n",
@@ -97,7 +98,7 @@ namespace AukcniSystemAPI.Repository
         /// <returns></returns>
         public static List<String> TestbanedWords(String text)
         {
-            AukcniSystemEntities dbContext = new AukcniSystemEntities();
+            using AukcniSystemEntities dbContext = new AukcniSystemEntities();
             List<String> result = new List<string>();
             foreach (var item in dbContext.BanedWords)
             {

@@ -160,23 +160,24 @@ namespace AukcniSystemAPI.Repository
             // An unknown user_ID does nothing and raises no error.
             if (user != null)
             {
-                // Bids, notifications and messages are removed before the user so that no rows are
-                // left pointing at a deleted user.
+                foreach (var product in user.Product.ToList())
+                {
+                    // Each owned product goes through ProductRepository first, which uses its own
+                    // context and deletes it with its bids at once, so this context stops tracking it.
+                    productRepository.DelteProduct(product.Product_ID);
+                    dbContext.Entry(product).State = EntityState.Detached;
+                }
+
+                // The user's remaining bids, notifications, messages and ratings are removed before the
+                // user so that no rows are left pointing at a deleted user.
                 dbContext.Bid.RemoveRange(user.Bid);
                 dbContext.Notification.RemoveRange(user.Notification);
                 dbContext.Message.RemoveRange(user.Message);
+                dbContext.Score.RemoveRange(dbContext.Score.Where(x => x.User_FK == user_ID || x.UserInsert_FK == user_ID));
 
                 user.Bid.Clear();
                 user.Notification.Clear();
                 user.Message.Clear();
-
-                foreach (var product in user.Product.ToList())
-                {
-                    // Each owned product goes through ProductRepository, which uses its own
-                    // context and deletes it at once, so this context stops tracking it.
-                    productRepository.DelteProduct(product.Product_ID);
-                    dbContext.Entry(product).State = EntityState.Detached;
-                }
 
                 // The user row is removed last, once its dependent rows are gone; the products are
                 // deleted already, and this SaveChanges commits the rest.

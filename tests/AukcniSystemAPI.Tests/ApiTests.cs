@@ -9,8 +9,6 @@ namespace AukcniSystemAPI.Tests
 {
     public class ApiTests(ApiFixture api) : IClassFixture<ApiFixture>
     {
-        // Register and log in
-
         [Fact]
         public async Task RegisterAndLogInAnswerTokenWithRoleUserOrBadRequest()
         {
@@ -23,8 +21,6 @@ namespace AukcniSystemAPI.Tests
             Assert.Contains("\"invalid_grant\"", await response.Content.ReadAsStringAsync());
             Assert.Equal(BadRequest, (await api.Client.PostAsJsonAsync("api/Account/Register", new { Password = "Heslo123" })).StatusCode);
         }
-
-        // The signed-in user's jobs
 
         [Fact]
         public async Task DataShowsOwnProductAtHighestBidAndEveryBid()
@@ -93,21 +89,22 @@ namespace AukcniSystemAPI.Tests
             Assert.Equal(["blbec"], await (await api.NewUser()).Client.GetFromJsonAsync<string[]>("api/BanedWords?text=Ty BLBEC, blbec!"));
         }
 
-        // Admin jobs
-
         [Fact]
         public async Task AdminListsAndDeletesOwnerOfProductWithBidsOthersAreRefused()
         {
             var admin = await api.NewUser(true);
             var owner = await api.NewUser();
             string other = (await api.NewUser()).Email;
-            int product = ApiFixture.AddProduct(owner.Email, 1, (other, 100));
+            int product = ApiFixture.AddProduct(owner.Email, 1, (other, 100), (owner.Email, 120));
             ApiFixture.AddProduct(other, 1, (owner.Email, 100));
             ApiFixture.Save(db =>
             {
                 var user = db.User.Single(x => x.Email == owner.Email);
+                var otherUser = db.User.Single(x => x.Email == other);
                 user.Notification.Add(new Notification { NotificationMessage = "Nová", Insert = DateTime.Now, Product_FK = product });
-                user.Message.Add(new Message { Message1 = "Ahoj", Insert = DateTime.Now, User = db.User.Single(x => x.Email == other) });
+                user.Message.Add(new Message { Message1 = "Ahoj", Insert = DateTime.Now, User = otherUser });
+                user.Score.Add(new Score { User1 = otherUser });
+                otherUser.Score.Add(new Score { User1 = user });
             });
             Assert.Equal(Unauthorized, (await owner.Client.GetAsync("api/User")).StatusCode);
             Assert.Equal(Unauthorized, (await owner.Client.DeleteAsync("api/User/1")).StatusCode);
@@ -119,10 +116,9 @@ namespace AukcniSystemAPI.Tests
             Assert.Null(db.User.Find(id));
             Assert.Null(db.Product.Find(product));
             Assert.Empty(db.Bid.Where(x => x.Product_FK == product || x.User_FK == id));
+            Assert.Empty(db.Score.Where(x => x.User_FK == id || x.UserInsert_FK == id));
             Assert.Single(db.User.Single(x => x.Email == other).Product);
         }
-
-        // End of auctions
 
         [Fact]
         public async Task SendNotificationEndsPastAuctionAndNotifiesEachBidderOnce()
@@ -130,6 +126,7 @@ namespace AukcniSystemAPI.Tests
             string owner = (await api.NewUser()).Email, winner = (await api.NewUser()).Email, other = (await api.NewUser()).Email;
             int ended = ApiFixture.AddProduct(owner, -1, (winner, 100), (other, 150), (winner, 200));
             int running = ApiFixture.AddProduct(owner, 1, (other, 100));
+            ApiFixture.AddProduct(owner, -1);
             ShareRepository.SendNotification();
             ShareRepository.SendNotification();
 
@@ -141,8 +138,6 @@ namespace AukcniSystemAPI.Tests
             Assert.Equal(["Konec aukce"], Notices(other));
             Assert.Equal(["Gratulujem,"], Notices(owner));
         }
-
-        // Implicit grant for the public client
 
         [Fact]
         public async Task AuthorizeRedirectsWithTokenForLogInCookie()
