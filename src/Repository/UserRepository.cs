@@ -168,8 +168,8 @@ namespace AukcniSystemAPI.Repository
                     dbContext.Entry(product).State = EntityState.Detached;
                 }
 
-                // The user's remaining bids, notifications, messages and ratings are removed before the
-                // user so that no rows are left pointing at a deleted user.
+                // The user's remaining bids, notifications, received messages and ratings are removed
+                // before the user.
                 dbContext.Bid.RemoveRange(user.Bid);
                 dbContext.Notification.RemoveRange(user.Notification);
                 dbContext.Message.RemoveRange(user.Message);
