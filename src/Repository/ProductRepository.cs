@@ -15,7 +15,7 @@ namespace AukcniSystemAPI.Repository
         /// Smaže produkt i s jeho příhozy
         /// </summary>
         /// <param name="product_ID"></param>
-        public void DelteProduct(int product_ID)
+        public void DeleteProduct(int product_ID)
         {
             Product product = dbContext.Product.Find(product_ID);
             dbContext.Bid.RemoveRange(product.Bid);

@@ -164,7 +164,7 @@ namespace AukcniSystemAPI.Repository
                 {
                     // Each owned product goes through ProductRepository first, which uses its own
                     // context and deletes it with its bids at once, so this context stops tracking it.
-                    productRepository.DelteProduct(product.Product_ID);
+                    productRepository.DeleteProduct(product.Product_ID);
                     dbContext.Entry(product).State = EntityState.Detached;
                 }
 
