@@ -38,14 +38,14 @@ namespace AukcniSystemAPI.Repository
             IQueryable<Product> products = dbContext.Product.Where(x => !x.State.Nazev.Equals("Konec") && x.DateTimeEnd <= DateTime.Now);
             // First throws if no state named "Konec" exists, so that row must be present before
             // this runs.
-            State state_Test = dbContext.State.Where(x => x.Nazev.Equals("Konec")).First();
+            State endState = dbContext.State.Where(x => x.Nazev.Equals("Konec")).First();
 
 
             foreach (var product in products)
             {
                 // Marking the product as ended here is what makes each auction notify only once,
                 // because the query excludes "Konec".
-                product.State = state_Test;
+                product.State = endState;
 
                 // The top bid by amount decides the winner; on equal amounts the first one
                 // returned wins.

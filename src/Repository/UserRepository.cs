@@ -204,12 +204,12 @@ namespace AukcniSystemAPI.Repository
             // scoreModel.user is the email of the user being rated; userEmail is the one giving
             // the rating, stored as User1.
             User user = dbContext.User.Where(x => x.Email.Equals(scoreModel.user)).First();
-            User stater = dbContext.User.Where(x => x.Email.Equals(userEmail)).First();
+            User rater = dbContext.User.Where(x => x.Email.Equals(userEmail)).First();
 
             dbContext.Score.Add(new Score()
             {
                 Comment = scoreModel.text,
-                User1 = stater,
+                User1 = rater,
                 Stars = scoreModel.score,
                 User  = user
             });
